@@ -63,9 +63,9 @@ namespace Build.Laravel.Windows
             if (relationObject.build == Models.Build.BuildEnum.New)
             {
                 if (relationObject.type == Relation.TypeEnum.HasOne)
-                    return "\r\n            '" + Helper.MakeSnakelike(relationObject.moduleObject.name)
+                    return "\r\n            '" + Helper.MakeSnakelike(relationObject.aimModuleObject.name)
                                               + "_id' => function () {\r\n                return " +
-                                              relationObject.moduleObject.name + "::factory()->create()->id;\r\n            },";
+                                              relationObject.aimModuleObject.name + "::factory()->create()->id;\r\n            },";
                 else return "";
             }
             else return "";

@@ -33,7 +33,7 @@ namespace Build.Laravel.Windows
                 int m = int.Parse(t.ToString("mm"));
                 int s = int.Parse(t.ToString("ss"));
                 // Scales the time of day by ten so up to ten files fit per clock second without
-                // clashing; 14:05:09 gives 140000+3000+90 = 143090.
+                // clashing; 14:05:09 gives 504000+3000+90 = 507090.
                 _localSecond = h * 36000 + m * 600 + s * 10;
             }
 

@@ -625,8 +625,7 @@ namespace Build.Laravel.Windows
             var snakelikeName = Helper.MakeSnakelike(relationName);
             var pluralSnakelikeName = Helper.MakePlural(snakelikeName);
             // The method name uses the plural snake form. The type assertion calls the snake
-            // accessor, and the count assertion reads the small-hump property, which are the same
-            // only for single-word names.
+            // accessor, and the count assertion reads the same snake property.
             return "" +
                    "\n    public function " + snakelikeModuleName + "_has_one_through_" + pluralSnakelikeName + "()" +
                    "\n    {" +
@@ -634,7 +633,7 @@ namespace Build.Laravel.Windows
                    "\n        $this->assertInstanceOf('Illuminate\\Database\\Eloquent\\Relations\\HasOneThrough', $" + smallHumpModuleName + "->" + snakelikeName + "());" +
                    "\n        $" + smallHumpName + " = create(\\App\\Models\\" + relationName + "::class);" +
                    "\n        $" + smallHumpModuleName + "->middleSync($" + smallHumpName + ");" +
-                   "\n        $this->assertEquals($" + smallHumpModuleName + "->" + smallHumpName + "->count(), 1);" +
+                   "\n        $this->assertEquals($" + smallHumpModuleName + "->" + snakelikeName + "->count(), 1);" +
                    "\n    }";
         }
     }
