@@ -32,9 +32,9 @@ namespace Tests
             }), Laravel.Setting(Setting.ModuleRelationTypeEnum.RealRelation), false, src);
 
             var factory = Laravel.Read(src, "database", "factories", "BlogPostFactory.php");
-            Assert.Contains("class BlogPostFactory extends Factory", factory);
+            Assert.Contains("use Illuminate\\Database\\Eloquent\\Factories\\Factory;\r\n\r\nclass BlogPostFactory extends Factory", factory);
             // The HasOne key and factory are the related module's, never the module's own.
-            Assert.Contains("'post_category_id' => function () {\r\n                return PostCategory::factory()->create()->id;", factory);
+            Assert.Contains("'post_category_id' => function () {\r\n                return \\App\\Models\\PostCategory::factory()->create()->id;", factory);
             Assert.DoesNotContain("blog_post_id", factory);
             Assert.DoesNotContain("author_id", factory);
             Assert.DoesNotContain("tag_id", factory);

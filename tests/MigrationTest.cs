@@ -84,12 +84,15 @@ namespace Tests
         {
             var src = Laravel.NewFolder();
             var moduleCollection = BlogPost(BuildEnum.UnBuild);
-            moduleCollection.relationObjects.RemoveRange(1, 3);
+            // A New BelongsToMany ahead of the HasOne adds no column here, only its link table.
+            moduleCollection.relationObjects.RemoveRange(2, 2);
+            moduleCollection.relationObjects.Reverse();
             Migration.Build(moduleCollection, Laravel.Setting(Setting.ModuleRelationTypeEnum.RealRelation), false, src);
 
             Assert.Equal(new[]
             {
-                "add_post_category_to_blog_posts_table.php", "create_blog_post_cover_resource_storage_table.php"
+                "add_post_category_to_blog_posts_table.php", "create_blog_post_tag_table.php",
+                "create_blog_post_cover_resource_storage_table.php"
             }, Names(src));
             var add = Laravel.Read(src, "database", "migrations", Laravel.Migrations(src)[0]);
             Assert.Contains("class AddPostCategoryToBlogPostsTable extends Migration", add);

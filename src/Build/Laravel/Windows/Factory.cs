@@ -23,7 +23,7 @@ namespace Build.Laravel.Windows
         private static void FullBuild(ModuleCollection moduleCollection, Setting setting, string projectSrc)
         {
             string factoryContent = "<?php\r\n\r\nnamespace Database\\Factories;\r\n\r\nuse App\\Models\\"
-                                  + moduleCollection.moduleObject.name + ";\r\n\r\nclass " + moduleCollection.moduleObject
+                                  + moduleCollection.moduleObject.name + ";\r\nuse Illuminate\\Database\\Eloquent\\Factories\\Factory;\r\n\r\nclass " + moduleCollection.moduleObject
                                       .name + "Factory extends Factory"
                                   + "\r\n{\r\n    /**\r\n     * The name of the factory's corresponding model.\r\n     *\r\n     * @var string\r\n     */\r\n    protected $model = "
                                   + moduleCollection.moduleObject.name + "::class;\r\n\r\n    /**\r\n     * Define the model's default state.\r\n     *\r\n     * @return array\r\n     */\r\n    public function definition(): array\r\n    {\r\n        return [";
@@ -65,7 +65,7 @@ namespace Build.Laravel.Windows
                 if (relationObject.type == Relation.TypeEnum.HasOne)
                     return "\r\n            '" + Helper.MakeSnakelike(relationObject.aimModuleObject.name)
                                               + "_id' => function () {\r\n                return " +
-                                              relationObject.aimModuleObject.name + "::factory()->create()->id;\r\n            },";
+                                              "\\App\\Models\\" + relationObject.aimModuleObject.name + "::factory()->create()->id;\r\n            },";
                 else return "";
             }
             else return "";

@@ -80,7 +80,7 @@ namespace Build.Laravel.Windows
                               + "\n    }\n\n    /**\n     * Reverse the migrations.\n     *\n     * @return void\n     */\n    public function down()\n    {\n        Schema::dropIfExists('" +
                                 tableName + "');\n    }\n}\n";
             FileHelper.CreateNewFile(
-                projectSrc + "\\database\\migrations\\" + DateTime.Today.ToString("yyyy_MM_dd_") + _localSecond +
+                projectSrc + "\\database\\migrations\\" + DateTime.Today.ToString("yyyy_MM_dd_") + _localSecond.ToString("D6") +
                 "_create_" + tableName + "_table.php", migrationContent);
             // Each file written advances the counter so the next one in this run sorts after it.
             _localSecond++;
@@ -105,7 +105,9 @@ namespace Build.Laravel.Windows
             if (setting.moduleRelationType == Setting.ModuleRelationTypeEnum.RealRelation)
                 moduleCollection.relationObjects.ForEach(ro =>
                 {
-                    if (ro.build == Models.Build.BuildEnum.New)
+                    // Only HasOne adds a column, so other relations neither name the file nor
+                    // join the rollback list.
+                    if (ro.build == Models.Build.BuildEnum.New && ro.type == Relation.TypeEnum.HasOne)
                     {
                         // The first New relation or field names the class and file; a relation
                         // contributes its target module name, a field its name in BigHump form.
@@ -154,7 +156,7 @@ namespace Build.Laravel.Windows
                 projectSrc +
                 "\\database\\migrations\\" +
                 DateTime.Today.ToString("yyyy_MM_dd_") +
-                _localSecond +
+                _localSecond.ToString("D6") +
                 "_add_" + Helper.MakeSnakelike(firstField) +
                 "_to_" + tableName +
                 "_table.php", migrationContent);
@@ -249,9 +251,9 @@ namespace Build.Laravel.Windows
                                          "', function (Blueprint $table) {" +
                                          "\n            $table->id();" +
                                          "\n            $table->bigInteger('" + Helper.MakeSnakelike(name) +
-                                         "_id')->index()->comment('" + description + " ID');" +
+                                         "_id')->index()->comment('" + description?.Replace("'", "\\'") + " ID');" +
                                          "\n            $table->bigInteger('" + Helper.MakeSnakelike(aimName) +
-                                         "_id')->index()->comment('" + aimDescription + " ID');" +
+                                         "_id')->index()->comment('" + aimDescription?.Replace("'", "\\'") + " ID');" +
                                          "\n            $table->timestamps();" +
                                          "\n            $table->softDeletes();" +
                                          "\n        });" +
@@ -269,7 +271,7 @@ namespace Build.Laravel.Windows
                                          "\n}\n";
             FileHelper.CreateNewFile(
                 projectSrc + "\\database\\migrations\\" +
-                DateTime.Today.ToString("yyyy_MM_dd_") + _localSecond +
+                DateTime.Today.ToString("yyyy_MM_dd_") + _localSecond.ToString("D6") +
                 "_create_" + Helper.MakeSnakelike(middleName) +
                 "_table.php", createMiddleContent);
             _localSecond++;
