@@ -547,8 +547,6 @@ namespace Build.Laravel.Windows
          */
         private static string GetRelationHasManyTestString(string relationName)
         {
-            // pluralName is computed here but not used in the generated string.
-            var pluralName = Helper.MakePlural(Helper.MakeSmallHump(relationName));
             var pluralSnakelikeName = Helper.MakePlural(Helper.MakeSnakelike(relationName));
             // Only the type of relation the accessor returns is asserted. No related records are
             // created.
@@ -565,7 +563,6 @@ namespace Build.Laravel.Windows
          */
         private static string GetRelationBelongsToManyTestString(string relationName)
         {
-            var pluralName = Helper.MakePlural(Helper.MakeSmallHump(relationName));
             var pluralSnakelikeName = Helper.MakePlural(Helper.MakeSnakelike(relationName));
             // The accessor name is the pluralised snake name, for example "Tag" gives tags().
             return "" +
@@ -581,7 +578,6 @@ namespace Build.Laravel.Windows
          */
         private static string GetRelationHasOneTestString(string relationName)
         {
-            var pluralName = Helper.MakePlural(Helper.MakeSmallHump(relationName));
             var snakelikeName = Helper.MakeSnakelike(relationName);
             var pluralSnakelikeName = Helper.MakePlural(snakelikeName);
             // The method name uses the plural snake form, but the accessor call uses the singular
@@ -621,7 +617,6 @@ namespace Build.Laravel.Windows
         private static string GetRelationHasOneThroughTestString(string relationName)
         {
             var smallHumpName = Helper.MakeSmallHump(relationName);
-            var pluralName = Helper.MakePlural(smallHumpName);
             var snakelikeName = Helper.MakeSnakelike(relationName);
             var pluralSnakelikeName = Helper.MakePlural(snakelikeName);
             // The method name uses the plural snake form. The type assertion calls the snake
