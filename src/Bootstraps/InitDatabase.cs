@@ -41,8 +41,8 @@ namespace Bootstraps
                 { "build", SqLiteHelp.FieldTypeEnum.String },
                 { "src", SqLiteHelp.FieldTypeEnum.String },
             };
-            // The keys in the constraint dictionary are column names, and their values appear to
-            // be column defaults. A new project starts as UnBuild with an empty src.
+            // The keys in the constraint dictionary are column names, and their values are
+            // column defaults. A new project starts as UnBuild with an empty src.
             var constraints = new Dictionary<string, string>
             {
                 { "build", Project.BuildEnum.UnBuild.ToString()},
